@@ -1,0 +1,139 @@
+using Godot;
+using System;
+using System.IO;
+using System.Text.Json;
+using Godot.Collections;
+
+public partial class DataSaver : Node2D
+{
+	
+	private string savePath;
+	private string fileName = "SaveGame1.json";
+	public static int SaveMoney;
+	public int load1 = 0;
+	public static int SaveHScore;
+	public int load2;
+	public static int[] SaveOptions;
+	public int[] load3;
+	public static int Savehat;
+	public int load4;
+	public static int[] unlockedhats = new int[79];
+	public int[] load5;
+	
+	
+    public override void _Ready()
+    {
+		// Resets the unlocks before Load, so a missing or unreadable save leaves all 79 at zero.
+		for(int i = 0; i < 79; i++){
+			unlockedhats[i] = 0;
+		}
+		// The path must be set before Load, because Load reads from it.
+		savePath = ProjectSettings.GlobalizePath("user://");
+		GD.Print(savePath);
+		// Load must run before the copies below, or they would receive the defaults.
+		Load();
+		Coins.Coin = SaveMoney;
+		HighScore.HScore = SaveHScore;
+		// With no usable save, SaveOptions is still null here.
+		Options.Settings_Save = SaveOptions;
+		Shop.hatnum = Savehat;
+		// Shop receives the same array reference, not a copy.
+		Shop.unlockedhat = unlockedhats;
+    }
+	/// <summary>
+	/// Writes the static fields, so callers update them before calling Save.
+	/// </summary>
+	public void Save()
+	{
+		var saveDataLast = new Godot.Collections.Dictionary
+		{
+			{"money", SaveMoney},
+			{"HS", SaveHScore},
+			{"Options", SaveOptions},
+			{"Uhats", unlockedhats},
+			{"hat", Savehat}
+
+		};
+
+		string json = Godot.Json.Stringify(saveDataLast);
+
+		// Write failures are only printed, so the game carries on with nothing saved.
+		SaveTextToFile(savePath, fileName, json);
+	}
+	public void Load()
+	{
+		var jsonString = LoadTextFromFile(savePath, fileName);
+
+		if (string.IsNullOrEmpty(jsonString))
+		{
+			GD.Print("No saved data found.");
+			return;
+		}
+		var jsonParser = new Godot.Json();
+		var error = jsonParser.Parse(jsonString);
+
+		if (error != Godot.Error.Ok)
+		{
+			GD.Print("Error loading data: " + error.ToString());
+			return;
+		}
+		// A missing key or a value of the wrong type throws here and is not caught.
+		var loadedData = (Godot.Collections.Dictionary)jsonParser.Data;
+		load1 = (int)loadedData["money"];
+		GD.Print("Loaded money: " + load1);
+		SaveMoney = load1; 
+
+		load2 = (int)loadedData["HS"];
+		GD.Print("Loaded hs: " + load2);
+		SaveHScore = load2; 
+
+		load3 = (int[])loadedData["Options"];
+		GD.Print("Loaded options: " + load3);
+		SaveOptions = load3; 
+
+		load4 = (int)loadedData["hat"];
+		GD.Print("Loaded hat: " + load4);
+		Savehat = load4;
+		
+		load5 = (int[])loadedData["Uhats"];
+		GD.Print("Loaded unlockedhat: " + load5.Length);
+		// Replaces the array reference, so anything holding the old array no longer sees updates.
+		unlockedhats = load5;
+
+	}
+	private string LoadTextFromFile(string path, string fileName)
+	{
+		var fullPath = System.IO.Path.Combine(path, fileName);
+		if (!System.IO.File.Exists(fullPath)) return null;
+
+		try
+		{
+			return System.IO.File.ReadAllText(fullPath);
+		}
+		catch (Exception e)
+		{
+			GD.Print("Error reading file: " + e);
+			return null;
+		}
+
+	}
+	private void SaveTextToFile(string path, string fileName, string data)
+	{
+		if(!Directory.Exists(path)){
+			Directory.CreateDirectory(path);
+		}
+
+		var fullPath = System.IO.Path.Combine(path, fileName);
+		try
+		{
+			System.IO.File.WriteAllText(fullPath, data);
+			GD.Print("Game saved successfully.");
+		}
+		catch (Exception e)
+		{
+			GD.Print("Error saving file: " + e);
+		}
+	}
+
+
+}
