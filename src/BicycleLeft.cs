@@ -19,7 +19,7 @@ public partial class BicycleLeft : CharacterBody2D
 
 	public override void _Process(double delta)
 	{
-		Position += new Vector2(Speed * (float)delta, 0);
+		Position += new Vector2(-Speed * (float)delta, 0);
 	}
 
 }
