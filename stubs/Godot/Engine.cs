@@ -9,7 +9,7 @@ using System.Runtime.CompilerServices;
 
 namespace Godot;
 
-public enum Error { Ok = 0, Failed = 1, ParseError = 43 }
+public enum Error { Ok = 0, ParseError = 43 }
 
 [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property)]
 public sealed class ExportAttribute : Attribute { }
@@ -130,7 +130,6 @@ public class Node : GodotObject
 	public Node GetParent() => parent;
 	public Node[] GetChildren() => children.ToArray();
 	public SceneTree GetTree() => inTree ? SceneTree.Current : null;
-	public bool IsInsideTree() => inTree;
 
 	/// <summary>An unnamed node takes its class name, and a name already taken gets a number.</summary>
 	public void AddChild(Node node)
@@ -281,7 +280,6 @@ public class SceneTreeTimer : RefCounted
 {
 	public static class SignalName { public static readonly string Timeout = "timeout"; }
 	public double TimeLeft { get; set; }
-	public event Action Timeout { add => AddHandler("timeout", value); remove => RemoveHandler("timeout", value); }
 }
 
 public class Timer : Node

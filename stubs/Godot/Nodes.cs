@@ -12,7 +12,6 @@ public class CanvasItem : Node
 	public Color Modulate { get; set; } = new(1, 1, 1);
 	public bool IsVisibleInTree() => Visible && (GetParent() is not CanvasItem parent || parent.IsVisibleInTree());
 	public void SetInstanceShaderParameter(string name, Variant value) => shaderParameters[name] = value;
-	public Variant GetInstanceShaderParameter(string name) => shaderParameters.GetValueOrDefault(name);
 	public Vector2 GetGlobalMousePosition() => Input.MousePosition;
 }
 
@@ -60,7 +59,6 @@ public class GpuParticles2D : Node2D
 public class AudioStreamPlayer : Node
 {
 	public bool Playing { get; private set; }
-	public float VolumeDb { get; set; }
 	public void Play(float fromPosition = 0) => Playing = true;
 	public void Stop() => Playing = false;
 }
@@ -173,8 +171,6 @@ public class ItemList : Control
 	readonly List<(string Text, bool Disabled, Color IconModulate)> items = new();
 	readonly VScrollBar scrollBar = new();
 
-	public int ItemCount => items.Count;
-
 	public int AddItem(string text, Texture2D icon = null, bool selectable = true)
 	{
 		items.Add((text, false, new Color(1, 1, 1)));
@@ -184,6 +180,5 @@ public class ItemList : Control
 	public void SetItemDisabled(int idx, bool disabled) => items[idx] = items[idx] with { Disabled = disabled };
 	public bool IsItemDisabled(int idx) => items[idx].Disabled;
 	public void SetItemIconModulate(int idx, Color modulate) => items[idx] = items[idx] with { IconModulate = modulate };
-	public Color GetItemIconModulate(int idx) => items[idx].IconModulate;
 	public VScrollBar GetVScrollBar() => scrollBar;
 }

@@ -148,7 +148,6 @@ namespace Godot
 	public static class Input
 	{
 		static readonly Dictionary<string, (bool Down, ulong Frame)> actions = new();
-		static Vector2 mousePosition;
 
 		public static void ActionPress(string action, float strength = 1) => actions[action] = (true, SceneTree.Frames + 1);
 		public static void ActionRelease(string action) => actions[action] = (false, SceneTree.Frames + 1);
@@ -157,8 +156,8 @@ namespace Godot
 		public static bool IsActionJustReleased(string action, bool exactMatch = false) => Just(action, false);
 		static bool Just(string action, bool down) =>
 			actions.TryGetValue(action, out var state) && state.Down == down && state.Frame == SceneTree.Frames;
-		public static void WarpMouse(Vector2 position) => mousePosition = position;
-		internal static Vector2 MousePosition => mousePosition;
+		public static void WarpMouse(Vector2 position) => MousePosition = position;
+		internal static Vector2 MousePosition { get; private set; }
 	}
 
 	public class InputEvent : Resource { }
@@ -170,10 +169,8 @@ namespace Godot
 
 	public class Resource : RefCounted
 	{
-		public string ResourcePath { get; private set; } = "";
-
 		/// <summary>Registers this resource under path, where ResourceLoader.Load finds it.</summary>
-		public void TakeOverPath(string path) => ResourceLoader.Cache[ResourcePath = path] = this;
+		public void TakeOverPath(string path) => ResourceLoader.Cache[path] = this;
 	}
 
 	public static class ResourceLoader
