@@ -8,8 +8,8 @@ public partial class CarDriveRight : CharacterBody2D
 	public float Speed;
 	private int CarType;
 
-	public AudioStreamPlayer2D Drive = new AudioStreamPlayer2D();
-	public AudioStreamPlayer2D Brake = new AudioStreamPlayer2D();
+	public AudioStreamPlayer2D Drive;
+	public AudioStreamPlayer2D Brake;
 
 	private Sprite2D Car1;
 	private Sprite2D Car2;

@@ -6,8 +6,8 @@ public partial class CarDrivingLeft : CharacterBody2D
 	public float Stop = 0;
 	public float Go = 0;
 	private int CarType;
-	public AudioStreamPlayer2D Drive = new AudioStreamPlayer2D();
-	public AudioStreamPlayer2D Brake = new AudioStreamPlayer2D();
+	public AudioStreamPlayer2D Drive;
+	public AudioStreamPlayer2D Brake;
 	private Sprite2D Car1;
 	private Sprite2D Car2;
 	private Sprite2D Car3;

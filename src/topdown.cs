@@ -12,13 +12,13 @@ public partial class topdown : CharacterBody2D
 	Vector2 Swipe;
 	Vector2 swipestart;
 	Vector2 swipeend;
-	AudioStreamPlayer2D JumpSound=new AudioStreamPlayer2D();
+	AudioStreamPlayer2D JumpSound;
 	GpuParticles2D particles=new GpuParticles2D();
 	Node2D empty= new Node2D();
-	CollisionShape2D collision= new CollisionShape2D();
-	Area2D area= new Area2D();
-	CollisionShape2D areaCollision= new CollisionShape2D();
-	LightOccluder2D Shadows= new LightOccluder2D();
+	CollisionShape2D collision;
+	Area2D area;
+	CollisionShape2D areaCollision;
+	LightOccluder2D Shadows;
 	AudioStreamPlayer Music;
 	AudioStreamPlayer GameOverSound;
 	Sprite2D Light;
@@ -91,14 +91,14 @@ public partial class topdown : CharacterBody2D
 			if(Input.IsActionJustReleased("Up")){
 				JumpSound.Play();
 				swipeend=GetGlobalMousePosition();
-				// A release under 50 px counts as a tap and hops up. A longer drag only records a
-				// direction for the checks below.
+				// A release under 50 px counts as a tap and hops up, unless a hop is under way. A
+				// longer drag only records a direction for the checks below.
 				if (swipestart.DistanceTo(swipeend) > 50)
 				{
 					Swipe = swipestart.DirectionTo(swipeend);
 					GD.Print(Swipe.ToString() + "testi");
 				}
-				else
+				else if (!isMoving)
 				{
 					targetPos = up;
 					movement();

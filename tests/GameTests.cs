@@ -28,6 +28,11 @@ public class GameTests
 		game.Hop("key ui_down");
 		Assert.Equal(1, Score.score);
 		Assert.Equal("2", game.Get<Score>("UI/Score").Text);
+
+		// A tap during a hop is dropped, not stacked onto it.
+		game.Run("tap");
+		game.Hop();
+		Assert.Equal(-225, player.Position.Y);
 	}
 
 	[Fact]
