@@ -10,15 +10,15 @@ public partial class DataSaver : Node2D
 	private string savePath;
 	private string fileName = "SaveGame1.json";
 	public static int SaveMoney;
-	public int load1 = 0;
+	public int loadedMoney = 0;
 	public static int SaveHScore;
-	public int load2;
+	public int loadedHScore;
 	public static int[] SaveOptions;
-	public int[] load3;
+	public int[] loadedOptions;
 	public static int Savehat;
-	public int load4;
+	public int loadedHat;
 	public static int[] unlockedhats = new int[79];
-	public int[] load5;
+	public int[] loadedHats;
 	
 	
     public override void _Ready()
@@ -79,26 +79,26 @@ public partial class DataSaver : Node2D
 		}
 		// A missing key or a value of the wrong type throws here and is not caught.
 		var loadedData = (Godot.Collections.Dictionary)jsonParser.Data;
-		load1 = (int)loadedData["money"];
-		GD.Print("Loaded money: " + load1);
-		SaveMoney = load1; 
+		loadedMoney = (int)loadedData["money"];
+		GD.Print("Loaded money: " + loadedMoney);
+		SaveMoney = loadedMoney; 
 
-		load2 = (int)loadedData["HS"];
-		GD.Print("Loaded hs: " + load2);
-		SaveHScore = load2; 
+		loadedHScore = (int)loadedData["HS"];
+		GD.Print("Loaded hs: " + loadedHScore);
+		SaveHScore = loadedHScore; 
 
-		load3 = (int[])loadedData["Options"];
-		GD.Print("Loaded options: " + load3);
-		SaveOptions = load3; 
+		loadedOptions = (int[])loadedData["Options"];
+		GD.Print("Loaded options: " + loadedOptions);
+		SaveOptions = loadedOptions; 
 
-		load4 = (int)loadedData["hat"];
-		GD.Print("Loaded hat: " + load4);
-		Savehat = load4;
+		loadedHat = (int)loadedData["hat"];
+		GD.Print("Loaded hat: " + loadedHat);
+		Savehat = loadedHat;
 		
-		load5 = (int[])loadedData["Uhats"];
-		GD.Print("Loaded unlockedhat: " + load5.Length);
+		loadedHats = (int[])loadedData["Uhats"];
+		GD.Print("Loaded unlockedhat: " + loadedHats.Length);
 		// Replaces the array reference, so anything holding the old array no longer sees updates.
-		unlockedhats = load5;
+		unlockedhats = loadedHats;
 
 	}
 	private string LoadTextFromFile(string path, string fileName)

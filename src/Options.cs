@@ -7,8 +7,8 @@ public partial class Options : TextureButton
     private Button SaveButton;  
     private CheckButton RainMode;  
     private static bool RainModePressed;
-	private CheckButton CRT_ModeV1;
-	private static bool CRT1pressed;
+	private CheckButton CRTMode;
+	private static bool CRTModePressed;
 	private CheckButton PerformanceMode;
     private static bool PerformanceModePressed;
 	/// <summary>
@@ -20,14 +20,14 @@ public partial class Options : TextureButton
 	[Export]
 	private ColorRect Rain;
 	public static bool Performance;
-	private static bool CRT1Visible;
+	private static bool CRTModeVisible;
 	private static bool RainModeVisible;
 
     public override void _Ready()
     {
 		click = GetNode<AudioStreamPlayer>("Click");
         panel = GetNode<Panel>("Panel");
-        CRT_ModeV1 = GetNode<CheckButton>("Panel/CheckButton");
+        CRTMode = GetNode<CheckButton>("Panel/CheckButton");
         RainMode = GetNode<CheckButton>("Panel/CheckButton2");
         SaveButton = GetNode<Button>("Panel/Save");
         PerformanceMode = GetNode<CheckButton>("Panel/CheckButton3");
@@ -35,8 +35,8 @@ public partial class Options : TextureButton
         panel.Visible = false;
 
         Toggled += OnButtonToggled;
-        CRT_ModeV1.Toggled += OnCRTMode1Toggled;
-        RainMode.Toggled += OnCRTMode2Toggled;
+        CRTMode.Toggled += OnCRTModeToggled;
+        RainMode.Toggled += OnRainModeToggled;
         PerformanceMode.Toggled += OnPerformanceModeToggled;
         SaveButton.Pressed += OnSavePressed;
         GD.Print("juuu");
@@ -66,25 +66,25 @@ public partial class Options : TextureButton
 		click.Play();
 	}
 
-    private void OnCRTMode1Toggled(bool buttonPressed)
+    private void OnCRTModeToggled(bool buttonPressed)
     {
         if (buttonPressed)
         {
-			CRT1Visible = true;
-			CRT1pressed = true;
+			CRTModeVisible = true;
+			CRTModePressed = true;
 			click.Play();
 			Settings_Save[0] = 1;
         }
         else
         {
-            CRT1Visible = false;
-			CRT1pressed = false;
+            CRTModeVisible = false;
+			CRTModePressed = false;
 			click.Play();
 			Settings_Save[0] = 0;
         }
     }
 
-    private void OnCRTMode2Toggled(bool buttonPressed)
+    private void OnRainModeToggled(bool buttonPressed)
     {
         if (buttonPressed)
         {
@@ -126,14 +126,14 @@ public partial class Options : TextureButton
     /// </summary>
     private void LoadSettings(){
 		if(Settings_Save[0] == 1){
-			CRT1Visible = true;
-			CRT1pressed = true;
-			CRT_ModeV1.ButtonPressed = CRT1pressed;
+			CRTModeVisible = true;
+			CRTModePressed = true;
+			CRTMode.ButtonPressed = CRTModePressed;
 		}
 		else{
-			CRT1Visible = false;
-			CRT1pressed = false;
-			CRT_ModeV1.ButtonPressed = CRT1pressed;
+			CRTModeVisible = false;
+			CRTModePressed = false;
+			CRTMode.ButtonPressed = CRTModePressed;
 		}
 
 		if(Settings_Save[1] == 1){
@@ -174,7 +174,7 @@ public partial class Options : TextureButton
         }
 
 		// Overlays follow the flags each frame, so only the flags need changing.
-		if(CRT1Visible){
+		if(CRTModeVisible){
 			CRT.Visible = true;
 		}
 		else{

@@ -2,9 +2,9 @@ using Godot;
 
 public partial class TrafficLights : Sprite2D
 {
-	private AudioStreamPlayer2D GreenLight;
+	private AudioStreamPlayer2D GreenLightSound;
 
-	private AudioStreamPlayer2D RedLight;
+	private AudioStreamPlayer2D RedLightSound;
 	
 
 	private StaticBody2D _staticBody2D;
@@ -33,8 +33,8 @@ public partial class TrafficLights : Sprite2D
 
 		FakeLight = GetNode<Node2D>("FakeLights");
 
-		RedLight = GetNode<AudioStreamPlayer2D>("RedLight");
-		GreenLight = GetNode<AudioStreamPlayer2D>("GreenLightSound");
+		RedLightSound = GetNode<AudioStreamPlayer2D>("RedLight");
+		GreenLightSound = GetNode<AudioStreamPlayer2D>("GreenLightSound");
 
 		_staticBody2D = GetNode<StaticBody2D>("StaticBody2D");
 		
@@ -72,8 +72,8 @@ public partial class TrafficLights : Sprite2D
 			
 
 			// The green sound stops first so the two sounds don't overlap.
-			GreenLight.Stop();
-			RedLight.Play();
+			GreenLightSound.Stop();
+			RedLightSound.Play();
 		}
 		else
 		{
@@ -86,7 +86,7 @@ public partial class TrafficLights : Sprite2D
 			Fake_Green.Visible = true;
 			_staticBody2D.Visible= true;
 			_staticBody2D.SetCollisionLayerValue(2,true);
-			GreenLight.Play();
+			GreenLightSound.Play();
 			
 			
 		}

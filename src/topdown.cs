@@ -48,10 +48,10 @@ public partial class topdown : CharacterBody2D
 	/// <summary>
 	/// The name must match the signal connection made in the scene.
 	/// </summary>
-	private void _on_area_2d_body_entered(Node smurf)//Godot function,  used to save data and start the game over after collision.
+	private void _on_area_2d_body_entered(Node body)//Godot function,  used to save data and start the game over after collision.
 	{
 		GD.Print("SomethingEntered");
-	    if (smurf.IsInGroup("Damage") && !immortal)
+	    if (body.IsInGroup("Damage") && !immortal)
 		{
 			Music.Stop();
 			GameOverSound.Play();
