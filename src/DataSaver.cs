@@ -17,14 +17,14 @@ public partial class DataSaver : Node2D
 	public int[] loadedOptions;
 	public static int Savehat;
 	public int loadedHat;
-	public static int[] unlockedhats = new int[79];
+	public static int[] unlockedhats = new int[Shop.numberofhats];
 	public int[] loadedHats;
 	
 	
     public override void _Ready()
     {
 		// Resets the unlocks before Load, so a missing or unreadable save leaves all 79 at zero.
-		for(int i = 0; i < 79; i++){
+		for(int i = 0; i < Shop.numberofhats; i++){
 			unlockedhats[i] = 0;
 		}
 		// The path must be set before Load, because Load reads from it.

@@ -11,7 +11,7 @@ public partial class HatManager : Node2D
 	{
 		// Expects children named hat0 to hat78; a missing one makes GetNode fail. A hatnum outside
 		// 0-78 hides every hat.
-		for (int x = 0; x < 79; x++)
+		for (int x = 0; x < Shop.numberofhats; x++)
 		{
 			if (x != hatnum)
 				GetNode<Sprite2D>("hat" + x).Visible = false;
