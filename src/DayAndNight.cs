@@ -37,7 +37,7 @@ public partial class DayAndNight : CanvasModulate
         else{isDay = false;}
         float sineValue = Mathf.Sin(Time - (Mathf.Pi/2));
 		// Maps the sine from -1..1 to 0..1, so Time 0 samples 0 and Time π samples 1.
-		float sineValueD = (((float)sineValue) + 1)/(2);
+		float sineValueD = (sineValue + 1)/2;
         Color = Gradient.Gradient.Sample(sineValueD);
         
 	}

@@ -1,6 +1,4 @@
 using Godot;
-using Vector2 = Godot.Vector2;
-using Color = Godot.Color;
 
 public partial class Onenter : Area2D
 {

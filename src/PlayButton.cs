@@ -5,7 +5,7 @@ public partial class PlayButton : TextureButton
 	/// <summary>
 	/// Static so Options can read it; it starts false and is set only on press.
 	/// </summary>
-	public static bool isPressed = new bool();
+	public static bool isPressed;
     public override void _Ready()
     {
         Pressed += OnButtonPressed;

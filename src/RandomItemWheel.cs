@@ -141,12 +141,9 @@ public partial class RandomItemWheel : Sprite2D
 
     private void SetAlpha(Node2D node, float alpha)
     {
-        if (node is CanvasItem canvasItem)
-        {
-            Color color = canvasItem.Modulate;
-            color.A = alpha;
-            canvasItem.Modulate = color;
-        }
+        Color color = node.Modulate;
+        color.A = alpha;
+        node.Modulate = color;
     }
     
 }

@@ -146,8 +146,8 @@ public partial class TrafficLights : Sprite2D
 			RedLightShadow.Energy = 2.5f;
 			GreenLightLight.Energy = 2f;
 			GreenLightShadow.Energy = 2f;
-			Fake_Green.SetInstanceShaderParameter("intensity", (float)20);
-			Fake_Red.SetInstanceShaderParameter("intensity", (float)20);
+			Fake_Green.SetInstanceShaderParameter("intensity", 20f);
+			Fake_Red.SetInstanceShaderParameter("intensity", 20f);
 		}
 		
 	}

@@ -129,8 +129,7 @@ public partial class topdown : CharacterBody2D
 				// The occluder is mirrored with the sprite so the shadow faces the hop direction.
 				Shadows.Scale = new Vector2(1, 1);
 				JumpSound.Play();
-				Node2D empty1= GetNode<Node2D>("empty");
-				empty1.Scale = new Vector2(1, 1);
+				empty.Scale = new Vector2(1, 1);
 				targetPos = left;
 				movement();
 				isMoving = true;
@@ -140,8 +139,7 @@ public partial class topdown : CharacterBody2D
 			{
 				Shadows.Scale = new Vector2(-1, 1);
 				JumpSound.Play();
-				Node2D empty1= GetNode<Node2D>("empty");
-				empty1.Scale = new Vector2(-1, 1);
+				empty.Scale = new Vector2(-1, 1);
 				targetPos = right;
 				movement();
 				isMoving = true;
@@ -216,7 +214,7 @@ public partial class topdown : CharacterBody2D
 		Node2D empty = GetNode<Node2D>("empty");
 		Node2D PalleJump = empty.GetNode<Node2D>("Pallorajump");
 		Node2D Palle = empty.GetNode<Node2D>("Pallora");
-		PalleJump.Scale = new Vector2((float)1.3, (float)1.3);
+		PalleJump.Scale = new Vector2(1.3f, 1.3f);
 		Node2D Blink = empty.GetNode<Node2D>("Frogplink");//Endless hell of getnodes
 		Blink.Visible=false;
 		Palle.Visible=false;
